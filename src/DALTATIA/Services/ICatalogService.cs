@@ -1,0 +1,8 @@
+using DALTATIA.Models;
+
+namespace DALTATIA.Services;
+
+public interface ICatalogService
+{
+    Catalog Load();
+}

@@ -1,0 +1,6 @@
+namespace DALTATIA.Services;
+
+public interface IThemeService
+{
+    void Apply(bool isDark, string accent);
+}
