@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using System.Runtime.Versioning;
 
 // The tests share the environment below and the file that the stand-in xdg-open writes.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -15,6 +16,7 @@ static class Sandbox
     static string Record => Path.Combine(Root, "opened");
 
     [ModuleInitializer]
+    [UnsupportedOSPlatform("windows")]
     internal static void Init()
     {
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Root);

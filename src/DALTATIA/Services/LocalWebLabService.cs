@@ -56,7 +56,7 @@ public sealed class LocalWebLabService : IAsyncDisposable
             // query and "/secure" always runs the parameterised one.
             foreach(bool isSecure in new[]{false,true})
             {
-                a.MapPost(path+(isSecure?"/secure":"/login"),(HttpContext c)=>Handle(c,path,isSecure));
+                a.MapPost(path+(isSecure?"/secure":"/login"),(Delegate)((HttpContext c)=>Handle(c,path,isSecure)));
             }
             // If start fails, the app is disposed and application stays null, so the next
             // OpenAsync builds a fresh one.
