@@ -4,15 +4,6 @@ using DALTATIA.Services;
 
 namespace DALTATIA.Tests;
 
-/// <summary>Answers every confirmation with <see cref="Answer"/> and records what is shown.</summary>
-sealed class Dialogs(bool answer = true) : IDialogService
-{
-    public bool Answer { get; set; } = answer;
-    public List<string> Shown { get; } = [];
-    public void Show(string title, string message) => Shown.Add(title + ": " + message);
-    public bool Confirm(string title, string message) => Answer;
-}
-
 public class LocalWebLabTests
 {
     [Fact]

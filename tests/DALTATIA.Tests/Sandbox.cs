@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Runtime.Versioning;
+using DALTATIA.Services;
 
 // The tests share the environment below and the file that the stand-in xdg-open writes.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -37,4 +38,12 @@ static class Sandbox
     }
 
     public static bool NothingOpened() => !File.Exists(Record);
+}
+
+/// <summary>Answers every confirmation with the given answer and records what is shown.</summary>
+sealed class Dialogs(bool answer = true) : IDialogService
+{
+    public List<string> Shown { get; } = [];
+    public void Show(string title, string message) => Shown.Add(title + ": " + message);
+    public bool Confirm(string title, string message) => answer;
 }
