@@ -5,11 +5,11 @@ void Run(bool decode){
 try{if(Input.Length>1_000_000){Output="Entrée limitée à 1 000 000 caractères.";return;}
 // Base64 decoding uses a throwing UTF-8 decoder, so bytes that are not valid UTF-8 raise
 // DecoderFallbackException instead of turning into replacement characters.
-string result=tool.Target switch{
+Output=tool.Target switch{
 "sha256"=>Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(Input))).ToLowerInvariant(),
 "base64"=>decode?new UTF8Encoding(false,true).GetString(Convert.FromBase64String(Input)):Convert.ToBase64String(Encoding.UTF8.GetBytes(Input)),
 "json"=>FormatJson(Input),
-_=>"Outil inconnu."};Output=result;}catch(Exception ex)when(ex is FormatException or JsonException or DecoderFallbackException){Output="Entrée invalide : "+ex.Message;}}
+_=>"Outil inconnu."};}catch(Exception ex)when(ex is FormatException or JsonException or DecoderFallbackException){Output="Entrée invalide : "+ex.Message;}}
 /// <summary>
 /// MaxDepth 64 bounds nesting; a deeper document throws JsonException, which Run reports as invalid
 /// input.
