@@ -82,7 +82,7 @@ public RelayCommand LabDocumentationCommand{get;}public RelayCommand LabCorrecti
 /// challenge.
 /// </summary>
 public ChallengeViewModel? SelectedChallenge{get=>selected;set{selected=value;Answer="";Changed(nameof(SelectedChallenge));}}
-ChallengeViewModel? selected; readonly DALTATIA.Services.LocalStore store; readonly DALTATIA.Services.UserState state; readonly DALTATIA.Services.IDialogService dialogs;
+ChallengeViewModel? selected; readonly LocalStore store; readonly UserState state; readonly IDialogService dialogs;
 public void RefreshTimers() { foreach (var c in Challenges) c.RefreshClock(); }
 public int ChallengeCount=>Challenges.Count;public string CategorySummary=>string.Join(" · ",Challenges.Select(c=>c.Data.Category).Distinct());
 /// <summary>

@@ -40,7 +40,7 @@ public sealed class LocalStore
         // one.
         File.Move(temp, StatePath, true);
     }
-    public void Log(System.Exception ex)
+    public void Log(Exception ex)
     {
         // Logging swallows its own IO failures so reporting an error can never raise a new one.
         try { Directory.CreateDirectory(DirectoryPath); File.AppendAllText(Path.Combine(DirectoryPath, "errors.log"), $"{DateTimeOffset.UtcNow:O} {ex}\n"); }
